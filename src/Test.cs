@@ -1,0 +1,11 @@
+using SolraDor;
+using NW.GameFacde;
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or behaviour.
+/// </summary>
+public class Test:MonoBehaviour
+{
+    
+}
