@@ -183,7 +183,7 @@ public class PlayBackProcedure : ProcedureBase
                 var UWACmd = (int)forTaskCmdData.ForTaskCmdItemDataArray[forTaskCmdItemDataIndex].TaskType;
                 var pos = forTaskCmdData.GetVector3(t) * 100;//获取数据组
                 var color = forDevCmdData.GetColor32(t);
-                var UWAStep = forTaskCmdItemDataIndex + 1;
+                var UWAStep = forTaskCmdItemDataIndex;
                 UWA_Entitys[id].RecordData(index, pos, UWACmd, color, UWAStep);
             }
         }

@@ -1,3 +1,4 @@
+using GameFacde = NW.GameFacde;
 using System;
 using System.Threading.Tasks;
 

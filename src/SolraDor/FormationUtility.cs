@@ -24,7 +24,7 @@ namespace SolraDor
         /// </summary>
         private const int maxTime = 100000;
 
-        public static FormationCommand ToFormationCommand(CommandData commandData)
+        public static FormationCommand ToFormationCommand(this CommandData commandData)
         {
             var cmdSequences = commandData.cmdSequence;
             var dataSequences = commandData.dataSequence;
