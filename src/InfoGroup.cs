@@ -21,7 +21,7 @@ public class InfoGroup : MonoBehaviour
     public Image Color;
     public Image Collide;
 
-    UWA_RecordData _info;
+    UWA_RecordData _info = new UWA_RecordData();
 
     public void UpdateInfo(UWA_RecordData info,CollideTimeline collideTimeline, int _id)
     {
