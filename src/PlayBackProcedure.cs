@@ -159,10 +159,8 @@ public class PlayBackProcedure : ProcedureBase
             UWA_Entity.TargetPosition = pos;
             UWA_Entity.StartPos = pos;
             //碰撞检测数据赋值
-            if (_collideCheckData.CollideTimelineDic.TryGetValue(i, out CollideTimeline collideTimeline))
-            {
-                UWA_Entity.CollideTimeline = collideTimeline;
-            }
+            _collideCheckData.CollideTimelineDic.TryGetValue(i, out CollideTimeline collideTimeline);
+            UWA_Entity.CollideTimeline = collideTimeline;
         }
 
         //绘图界面数据 每0.5s取时间点数据
