@@ -48,6 +48,7 @@ namespace Tests
             Scene.Run("click Canvas/PlayBackPanel(Clone)/Play");
             Scene.Run("wait 1");
             Assert.True(NW.GameFacde.Facde.M_Procedure.GetProcedure<PlayBackProcedure>().index >= 5);
+            Scene.Run("click Canvas/PlayBackPanel(Clone)/Pause");
 
             Scene.Run("click Canvas/PlayBackPanel(Clone)/Set");
             Scene.Run($"set {Rows}/environment/Dropdown 0");
