@@ -20,7 +20,7 @@ public class PlayBackProcedure : ProcedureBase
     public float TimeTag = 0;    
     public int index = 0;
 
-    private ProcedureState _procedureState = ProcedureState.Wait;
+    private ProcedureState _procedureState = ProcedureState.None;
     public PlayBackPanel _playbackPanel = null;
 
     /// <summary>

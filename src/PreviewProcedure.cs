@@ -26,7 +26,7 @@ public class PreviewProcedure : ProcedureBase
     public int[] CurSteps => _curSteps;
     public int[] CurColorSteps => _curColorSteps;
 
-    private ProcedureState _procedureState = ProcedureState.Wait;
+    private ProcedureState _procedureState = ProcedureState.None;
 
     #region 流程执行
 
