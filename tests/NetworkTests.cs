@@ -60,7 +60,7 @@ namespace Tests
         {
             Scene.Home();
             var group = Scene.Find("Canvas/StartPanel(Clone)").GetComponent<CanvasGroup>();
-            Scene.Run(Connect);
+            Scene.Find("Canvas/StartPanel(Clone)/Connect").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Assert.False(group.blocksRaycasts);
             for (var i = 0; i < 50 && !group.blocksRaycasts; i++)
                 Scene.Run("wait 0.1");

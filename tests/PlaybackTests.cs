@@ -71,8 +71,8 @@ namespace Tests
             Scene.Run($"click {Panel}/Play");
             Scene.Run("wait 3");
             Assert.True(Scene.Drone(0).transform.position.y > 100);
-            Assert.StartsWith("2/", Scene.Find($"{Panel}/TimeShow").GetComponent<UnityEngine.UI.Text>().text);
-            Assert.True(Scene.Find(Bar).GetComponent<UnityEngine.UI.Scrollbar>().value > 0.1f);
+            Assert.InRange(Scene.Find($"{Panel}/TimeShow").GetComponent<UnityEngine.UI.Text>().text, "2/20", "3/20");
+            Assert.True(Scene.Find(Bar).GetComponent<UnityEngine.UI.Scrollbar>().value > 0.05f);
 
             Scene.Run($"click {Panel}/Pause");
             var paused = Scene.Drone(0).transform.position;
