@@ -20,7 +20,7 @@ public static class MathTools
         //声明n阶贝塞尔
         int n = points.Length;
         //存储是临时value
-        Vector3[] point_lerps = new Vector3[n];
+        Vector3[] point_lerps = (Vector3[])points.Clone();
         //贝塞尔递归只需计算n-1阶
         for (int i = 1; i < n; i++)
         {
