@@ -30,14 +30,15 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the command as typed in the player and gives what it printed, with the log lines
-        /// written meanwhile.
+        /// Runs the command as typed in the player and gives what was printed since the last
+        /// command.
         /// </summary>
         public static string Run(string command)
         {
-            Log.GetStringBuilder().Clear();
             Player.Host.Run(command);
-            return Log.ToString();
+            var output = Log.ToString();
+            Log.GetStringBuilder().Clear();
+            return output;
         }
 
         public static GameObject Find(string path) => GameObject.Find(path);
