@@ -36,7 +36,6 @@ namespace UnityEngine
             }
             Time.frameDelta = FrameLength * Time.timeScale;
             Time.time += Time.frameDelta;
-            Time.frameCount++;
             fixedTime += Time.frameDelta;
             while (fixedTime >= Time.fixedDeltaTime - 1e-6)
             {
@@ -142,7 +141,6 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
@@ -154,14 +152,12 @@ namespace UnityEngine
         public static readonly string dataPath = Path.Combine(AppContext.BaseDirectory, "Assets").Replace('\\', '/');
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         public static void Quit() => EngineHost.Quit();
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Console.Error.WriteLine(message?.ToString() ?? "Null");
         public static void LogException(Exception e) => Console.Error.WriteLine($"{e.GetType().FullName}: {e.Message}\n{e.StackTrace}");
     }
@@ -190,8 +186,6 @@ namespace UnityEngine
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             var p = Prefs;
