@@ -44,7 +44,7 @@ namespace SolraDor
                 return _lastPosition;
             var index = GetForTaskCmdItemDataIndex(t);
             _lastT = t;
-            return _lastPosition = index < 0 ? new Vector3(0, 0, 0) : ForTaskCmdItemDataArray[index].GetVector3(t);
+            return _lastPosition = ForTaskCmdItemDataArray[index].GetVector3(t);
         }
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
                 nextFrame = Math.Max(nextFrame, now) + FrameLength;
             }
             Time.frameDelta = FrameLength * Time.timeScale;
-            Time.time += Time.frameDelta;
             fixedTime += Time.frameDelta;
             while (fixedTime >= Time.fixedDeltaTime - 1e-6)
             {
@@ -140,7 +139,6 @@ namespace UnityEngine
         internal static bool inFixed;
         public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
     }
@@ -213,6 +211,5 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
             textures = new(source.textures);
         }
         public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : default;
         public void SetTexture(string name, Texture value) => textures[name] = value;
         public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
     }
@@ -31,8 +30,6 @@ namespace UnityEngine
         internal Material _m;
         public Material material { get => _m ??= new Material("Default-Material"); set => _m = value; }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public static class RenderSettings
     {
@@ -68,7 +65,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
     }
