@@ -15,14 +15,10 @@ namespace Player
     public static class Host
     {
         static readonly CultureInfo CI = CultureInfo.InvariantCulture;
-        static bool built;
-        static StringBuilder said = new();
 
         // The scene the scripts expect, then its first frame.
         public static void Start()
         {
-            if (built) return;
-            built = true;
             new GameObject("Canvas", typeof(RectTransform));
             new GameObject("Sun", typeof(Light)).transform.rotation = Quaternion.Euler(50, -30, 0);
             var cam = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -36,12 +32,11 @@ namespace Player
             EngineHost.Frame();
         }
 
-        // One command, then one frame; gives back what the command printed.
-        public static string Run(string line)
+        // One command, then one frame.
+        public static void Run(string line)
         {
-            said = new StringBuilder();
             line = line.Trim();
-            if (line.Length == 0 || EngineHost.Quitting) return "";
+            if (line.Length == 0 || EngineHost.Quitting) return;
             int sp = line.IndexOf(' ');
             string cmd = sp < 0 ? line : line[..sp], arg = sp < 0 ? "" : line[(sp + 1)..].Trim();
             switch (cmd)
@@ -55,14 +50,9 @@ namespace Player
                 default: Say($"unknown command: {line}"); break;
             }
             if (!EngineHost.Quitting) EngineHost.Frame();
-            return said.ToString();
         }
 
-        static void Say(string s)
-        {
-            Console.Out.WriteLine(s);
-            said.Append(s).Append('\n');
-        }
+        static void Say(string s) => Console.Out.WriteLine(s);
 
         // Every scene object at that path (roots first, in scene order), active or not.
         static List<GameObject> Match(string path)

@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Cloner.Clone(original, parent, worldPositionStays);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays);
     }
 
     public sealed class GameObject : Object
@@ -98,8 +97,7 @@ namespace UnityEngine
                 return transform;
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var q in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (q != null && GetComponent(q) == null) AddComponent(q);
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             comps.Add(c);
@@ -133,7 +131,7 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
@@ -224,14 +222,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type a) => m_Type0 = a;
-        public RequireComponent(Type a, Type b) : this(a) => m_Type1 = b;
-        public RequireComponent(Type a, Type b, Type c) : this(a, b) => m_Type2 = c;
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 
     // Instantiate: deep copy of a GameObject tree, references inside the tree remapped to the copy.
     static class Cloner
@@ -275,7 +268,7 @@ namespace UnityEngine
             return d;
         }
 
-        // Serialized state: public or [SerializeField] fields of scripts, all fields of the stand-in's components;
+        // Serialized state: public fields of scripts, all fields of the stand-in's components;
         // never readonly fields, delegates or UnityEvents (the copy keeps the ones its constructor made).
         static void Copy(Component s, Component d, Dictionary<Object, Object> map)
         {
@@ -283,7 +276,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEventBase).IsAssignableFrom(f.FieldType)) continue;
-                    if (t.Assembly != Engine && !(f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) && !f.IsDefined(typeof(SerializeField))) continue;
+                    if (t.Assembly != Engine && !f.IsPublic) continue;
                     f.SetValue(d, Value(f.GetValue(s), map));
                 }
             if (d is Renderer r && r._m != null) r._m = new Material(r._m);
@@ -309,12 +302,8 @@ namespace UnityEngine
     }
 }
 
+// Task.cs names this namespace and uses nothing in it.
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) => this.oldName = oldName;
-        public string oldName { get; }
-    }
+    public sealed class FormerlySerializedAsAttribute : Attribute { }
 }

@@ -86,7 +86,7 @@ namespace UnityEngine
             var type = target.GetType();
             for (var t = type; t != null; t = t.BaseType)
                 if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } f
-                    && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    && f.IsPublic)
                 {
                     f.SetValue(target, Convert(v, f.FieldType, objs, file));
                     return;
