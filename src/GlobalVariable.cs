@@ -21,18 +21,19 @@ public class GlobalVariable
 
 
     /// <summary>
-    /// Null and empty sequences are dropped, so output indices may not line up across the five
-    /// arrays if they are empty at different positions.
+    /// A drone whose command list is null or empty is dropped from all five arrays, so their
+    /// indices line up.
     /// </summary>
     public static CommandData ConvertTo(UWA_NetData netData)
     {
+        var drones = Enumerable.Range(0, netData.cmdSequence.Count).Where(i => netData.cmdSequence[i] != null && netData.cmdSequence[i].Count > 0).ToArray();
         return new()
         {
-            cmdSequence = netData.cmdSequence.Where(sequence => sequence != null && sequence.Count > 0).Select(sequence => sequence.Select(p => (byte)p).ToArray()).ToArray(),
-            dataSequence = netData.dataSequence.Where(sequence => sequence != null && sequence.Count > 0).Select(sequence => sequence.Select(se => se.Select(p => (byte)p).ToArray()).ToArray()).ToArray(),
-            timeSequence = netData.timeSequence.Where(sequence => sequence != null && sequence.Count > 0).Select(sequence => sequence.ToArray()).ToArray(),
-            color = netData.color.Where(sequence => sequence != null && sequence.Count > 0).Select(sequence => sequence.Select(se => se.Select(p => (byte)p).ToArray()).ToArray()).ToArray(),
-            colorTime = netData.colorTime.Where(sequence => sequence != null && sequence.Count > 0).Select(sequence => sequence.ToArray()).ToArray()
+            cmdSequence = drones.Select(i => netData.cmdSequence[i].Select(p => (byte)p).ToArray()).ToArray(),
+            dataSequence = drones.Select(i => netData.dataSequence[i].Select(se => se.Select(p => (byte)p).ToArray()).ToArray()).ToArray(),
+            timeSequence = drones.Select(i => netData.timeSequence[i].ToArray()).ToArray(),
+            color = drones.Select(i => netData.color[i].Select(se => se.Select(p => (byte)p).ToArray()).ToArray()).ToArray(),
+            colorTime = drones.Select(i => netData.colorTime[i].ToArray()).ToArray()
         };
     }
 }

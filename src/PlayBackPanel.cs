@@ -41,7 +41,7 @@ public class PlayBackPanel : BasePanel
     public override void OnEnter()
     {
         base.OnEnter();
-        ScrollbarInput.value = 0;
+        ScrollbarInput.SetValueWithoutNotify(0);
         var now = "0";
         // The total time is the first entity's last record time in whole seconds, so at least one
         // entity with records must exist.
@@ -118,6 +118,7 @@ public class PlayBackPanel : BasePanel
 
     public void OnBackButton()
     {
+        OnStopButton();
         // SetPanel is popped first when open, so the second pop removes this panel.
         if (Facde.M_UI.GetUIPanel(UIPanelType.SetPanel) != null && Facde.M_UI.GetUIPanel(UIPanelType.SetPanel).gameObject.activeInHierarchy)
             Facde.M_UI.PopPanel();

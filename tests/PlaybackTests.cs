@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
+using PELDENOR;
 using NW.GameFacde;
 using UnityEngine;
 using Xunit;
@@ -17,6 +21,18 @@ namespace Tests
             Scene.Home();
             Scene.Pick(Scene.Show);
             Scene.Run("click Canvas/StartPanel(Clone)/Reader");
+        }
+
+        /// <summary>
+        /// The example show, changed by edit, in a file of its own.
+        /// </summary>
+        private static string ShowWith(Action<UWA_NetData> edit)
+        {
+            var show = GlobalTools.JsonDeserialize<UWA_NetData>(File.ReadAllText(Scene.Show));
+            edit(show);
+            var path = Path.Combine(Path.GetTempPath(), $"show-{Guid.NewGuid()}.json");
+            File.WriteAllText(path, JsonConvert.SerializeObject(show));
+            return path;
         }
 
         private static string Row(int index, string field) =>
@@ -99,6 +115,55 @@ namespace Tests
             Scene.Run($"click {Panel}/Back");
             Assert.NotNull(Scene.Find("Canvas/StartPanel(Clone)"));
             Assert.Null(Scene.Find(Panel));
+        }
+
+        [Fact]
+        public void BackWhilePlayingLeavesTheBarWorkingForTheNextShow()
+        {
+            Open();
+            Scene.Run($"click {Panel}/Play");
+            Scene.Run("wait 1");
+            Scene.Run($"click {Panel}/Back");
+            Scene.Run("click Canvas/StartPanel(Clone)/Reader");
+            Scene.Run($"set {Bar} 0.345");
+            Assert.Equal("7/20", Scene.Text($"{Panel}/TimeShow"));
+            Assert.True(Scene.Drone(0).transform.position.y > 100);
+        }
+
+        [Fact]
+        public void AShowOfMoreDronesOpensWholeAfterTheBarWasDragged()
+        {
+            Open();
+            Scene.Run($"set {Bar} 0.345");
+            Scene.Run($"click {Panel}/Back");
+            Scene.Pick(ShowWith(show =>
+            {
+                show.cmdSequence[3] = show.cmdSequence[2];
+                show.dataSequence[3] = show.dataSequence[2];
+                show.timeSequence[3] = show.timeSequence[2];
+            }));
+            Assert.DoesNotContain("Exception", Scene.Run("click Canvas/StartPanel(Clone)/Reader"));
+            Assert.Equal("0/20", Scene.Text($"{Panel}/TimeShow"));
+            Assert.Equal(4, Scene.Find(Panel).GetComponent<PlayBackPanel>().InfoArray.Length);
+            Scene.Run($"set {Bar} 0.345");
+            Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("7", Row(i, "Time")));
+        }
+
+        [Fact]
+        public void ADroneWithNoLightsLeavesTheLightsOfTheOthersInPlace()
+        {
+            Scene.Home();
+            Scene.Pick(ShowWith(show =>
+            {
+                show.color[1].Clear();
+                show.colorTime[1].Clear();
+            }));
+            Scene.Run("click Canvas/StartPanel(Clone)/Reader");
+            Scene.Run($"set {Bar} 0.1");
+            Color32 Light(int index) => Scene.Find(Panel).GetComponent<PlayBackPanel>().InfoArray[index].GetComponent<InfoGroup>().Color.color;
+            Assert.Equal(new Color32(255, 0, 0, 255), Light(0));
+            Assert.Equal(new Color32(0, 0, 0, 255), Light(1));
+            Assert.Equal(new Color32(0, 0, 255, 255), Light(2));
         }
 
         [Fact]

@@ -55,7 +55,8 @@ namespace Tests
             Run("wait 0");
             foreach (UIPanelType type in Enum.GetValues(typeof(UIPanelType)))
             {
-                while (GameObject.Find($"Canvas/{type}(Clone)") != null)
+                // Bounded: a panel whose OnEnter threw is shown but was never pushed.
+                for (var i = 0; i < 5 && GameObject.Find($"Canvas/{type}(Clone)") != null; i++)
                     Facde.M_UI.PopPanel();
             }
             Facde.M_Procedure.SwitchProcedure<StartProcedure>();
