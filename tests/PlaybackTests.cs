@@ -147,6 +147,9 @@ namespace Tests
             Assert.Equal(4, Scene.Find(Panel).GetComponent<PlayBackPanel>().InfoArray.Length);
             Scene.Run($"set {Bar} 0.345");
             Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("7", Row(i, "Time")));
+            var content = Scene.Find(Panel).GetComponent<PlayBackPanel>().InfoViewContent;
+            Assert.Equal(new[] { "1", "2", "3", "4" },
+                Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).Find("id").GetComponent<UnityEngine.UI.Text>().text));
         }
 
         [Fact]

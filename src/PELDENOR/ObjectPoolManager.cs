@@ -36,6 +36,8 @@ namespace PELDENOR
                 if (go == null || pool.Contains(go))
                     continue;
                 go.SetActive(false);
+                // Out of its parent, so the next SetParent puts it after the rows spawned before it.
+                go.transform.SetParent(null);
                 pool.Push(go);
             }
         }
