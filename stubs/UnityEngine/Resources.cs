@@ -85,8 +85,7 @@ namespace UnityEngine
         {
             var type = target.GetType();
             for (var t = type; t != null; t = t.BaseType)
-                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is { } f
-                    && f.IsPublic)
+                if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly) is { } f)
                 {
                     f.SetValue(target, Convert(v, f.FieldType, objs, file));
                     return;
