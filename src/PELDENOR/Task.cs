@@ -36,6 +36,7 @@ namespace PELDENOR
             IsInit = false;
             IsRunning = false;
             IsPaused = false;
+            IsStopped = false;
             Result = TaskResult.Unfinished;
             Config = GameFacde.Facde.M_Task.GetTaskData(GetType().Name);
         }
@@ -116,6 +117,7 @@ namespace PELDENOR
         public virtual void OnResume()
         {
             IsRunning = true;
+            IsPaused = false;
             GameFacde.Facde.M_Task.AddToRunningTasks(this);
         }
 
@@ -155,7 +157,10 @@ namespace PELDENOR
             Result = TaskResult.Failed;
             Stop();
             GameFacde.Facde.M_Task.AddToFailedTasks(this);
-            CostTime = Time.realtimeSinceStartup - CostTime;
+            if (Config.IsCalculateCostTime)
+            {
+                CostTime = Time.realtimeSinceStartup - CostTime;
+            }
             if(Config.IsAutoRunNextTask_OnFailed && Config.NextTaskID_OnFailed > 0)
                 GameFacde.Facde.M_Task.RunTask(Config.NextTaskID_OnFailed);
         }
