@@ -1,3 +1,4 @@
+using System.IO;
 using NW.GameFacde;
 using PELDENOR;
 using Xunit;
@@ -30,8 +31,33 @@ namespace Tests
             Assert.DoesNotContain(task, tasks.CurrentRunTasks);
             task.OnFailed();
             Assert.Equal(TaskResult.Success, task.Result);
+            task.Run();
+            Assert.True(task.IsRunning);
+            Assert.Equal(TaskResult.Unfinished, task.Result);
             Assert.Equal(TaskResult.Unknown, tasks.GetTaskResult("NoSuchTask"));
             Assert.Null(tasks.GetTask("NoSuchTask"));
+        }
+
+        [Fact]
+        public void ATaskClassWithNoConfigIsLeftOut()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            Directory.CreateDirectory(Path.Combine(dir, "Config"));
+            File.WriteAllText(Path.Combine(dir, "Config/TaskData"), "[{\"ID\": 2, \"PresentState\": \"TaskLast\"}]");
+            var cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                var tasks = new TaskManager();
+                tasks.OnInit();
+                tasks.OnEnter();
+                Assert.True(tasks.IsAllTaskReady);
+                Assert.Null(tasks.GetTask(TaskEnum.TaskInit));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
         }
 
         [Fact]

@@ -11,8 +11,8 @@ using Object = System.Object;
 namespace PELDENOR
 {
     /// <summary>
-    /// Owns one instance of every concrete Task subclass, indexed both by config ID and by TaskEnum
-    /// state.
+    /// Owns one instance of every concrete Task subclass that has a config, indexed both by config ID
+    /// and by TaskEnum state.
     /// </summary>
     public class TaskManager : ModuleManagerBase
     {
@@ -73,8 +73,11 @@ namespace PELDENOR
                     continue;
                 Task task = Activator.CreateInstance(type) as Task;
                 task.InitData();
-                // The config is matched by comparing PresentState's name to the class name.
+                // The config is matched by comparing PresentState's name to the class name. A task
+                // class with no config is left out.
                 var config = allTaskConfigs.Find(data => data.PresentState.ToString() == type.Name);
+                if (config == null)
+                    continue;
                 // Dictionary.Add throws on a duplicate key, so every config ID and PresentState
                 // must be unique.
                 taskCacheByID.Add(config.ID, task);
