@@ -1,3 +1,4 @@
+using System.Linq;
 using PELDENOR;
 using NW.GameFacde;
 using UnityEngine;
@@ -96,7 +97,12 @@ public class PreviewProcedure : ProcedureBase
         _sequenceCount = 0;
         GlobalVariable.UWA_EntityState = ENUM_UWAEntityState.NULL;
         //统计无人机数量
-        UWA_Data.cmdSequence.ForEach(p => { if (p.Count > 0) { _sequenceCount++; } });
+        // Empty sequences are left out of all five lists, so entity i reads sequence i.
+        var data = UWA_Data;
+        var drones = Enumerable.Range(0, data.cmdSequence.Count).Where(i => data.cmdSequence[i].Count > 0).ToList();
+        UWA_Data = new UWA_NetData { cmdSequence = drones.ConvertAll(i => data.cmdSequence[i]), dataSequence = drones.ConvertAll(i => data.dataSequence[i]),
+            timeSequence = drones.ConvertAll(i => data.timeSequence[i]), color = drones.ConvertAll(i => data.color[i]), colorTime = drones.ConvertAll(i => data.colorTime[i]) };
+        _sequenceCount = drones.Count;
         GlobalVariable.UWA_EntityArray = new GameObject[_sequenceCount];
 
         for (int i = 0; i < _sequenceCount; i++)

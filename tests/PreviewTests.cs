@@ -18,7 +18,8 @@ namespace Tests
         private static void OpenPreview()
         {
             Scene.Home();
-            var show = GlobalTools.JsonDeserialize<UWA_NetData>(File.ReadAllText(Scene.Show));
+            // An empty sequence first as well as last: both are left out.
+            var show = GlobalTools.JsonDeserialize<UWA_NetData>(File.ReadAllText(Scene.Show).Replace("\":[[", "\":[[],["));
             Facde.M_Procedure.GetProcedure<PreviewProcedure>().ReadState = ENUM_ReadState.LOCAL;
             Facde.M_Procedure.GetProcedure<PreviewProcedure>().UWA_Data = show;
             Facde.M_Procedure.GetProcedure<PlayBackProcedure>().ReadState = ENUM_ReadState.LOCAL;
