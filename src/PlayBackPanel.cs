@@ -171,8 +171,12 @@ public class PlayBackPanel : BasePanel
         //停止外部工作
         GlobalVariable.UWA_EntityState = ENUM_UWAEntityState.STOP;
         playback.ResetInfo();
-        // If the input listener is attached and the value changes, this calls OnScrollbarInput(0).
-        ScrollbarInput.value = 0;
+        // Playback removed the input listener, so it is attached again; the drones go back to the
+        // start even when the bar already shows 0.
+        ScrollbarInput.onValueChanged.RemoveAllListeners();
+        ScrollbarInput.onValueChanged.AddListener(OnScrollbarInput);
+        ScrollbarInput.SetValueWithoutNotify(0);
+        OnScrollbarInput(0);
     }
 
     public void OnStopButton()

@@ -101,6 +101,13 @@ namespace Tests
 
             Scene.Run($"click {Panel}/Play");
             Scene.Run("wait 1");
+            Scene.Run($"click {Panel}/Reset");
+            Near(new Vector3(100, 0, 100), Scene.Drone(0).transform.position);
+            Scene.Run($"set {Bar} 0.3");
+            Assert.Equal("6", Row(0, "Time"));
+
+            Scene.Run($"click {Panel}/Play");
+            Scene.Run("wait 1");
             Scene.Run($"click {Bar}/Sliding Area/Handle");
             Assert.False(Playback.IsPlay);
             Assert.Equal(ENUM_UWAEntityState.STOP, GlobalVariable.UWA_EntityState);
