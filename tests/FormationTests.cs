@@ -81,6 +81,7 @@ namespace Tests
             var v = data.GetVector3(0, 47);
             Assert.Equal(2, Mathf.Sqrt(v.x * v.x + v.z * v.z), 3);
             Near(2, 1, 0, data.GetVector3(0, 60));
+            Assert.Equal(2f, ((AroundData)Show(Drone(0)).ToFormationCommand().itemCommands[0].Item2[2].taskData).radius, 3);
         }
 
         [Fact]

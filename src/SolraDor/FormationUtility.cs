@@ -232,11 +232,10 @@ namespace SolraDor
         private static AroundData GetAroundData(byte[] value)
         {
             var (x, y, z) = ToVector3Int16(value);
-            // This radius stays in raw units, unlike AroundH and AroundD, which scale theirs.
             var radius = ToInt16(value, 6);
             // A zero direction byte means clockwise; any other value means counter-clockwise.
             var isClockWise = value[8] == 0;
-            return new AroundData(value, x * distanceUnit, y * distanceUnit, z * distanceUnit, radius, isClockWise);
+            return new AroundData(value, x * distanceUnit, y * distanceUnit, z * distanceUnit, radius * distanceUnit, isClockWise);
         }
 
         private static AroundHData GetAroundHData(byte[] value)

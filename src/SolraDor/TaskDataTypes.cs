@@ -36,10 +36,9 @@ namespace SolraDor
 
     public class AroundData : TaskData
     {
-        public readonly float x, y, z;
-        public readonly short radius;
+        public readonly float x, y, z, radius;
         public readonly bool isClockWise;
-        public AroundData([NotNull] byte[] data, float x, float y, float z, short radius, bool isClockWise) :
+        public AroundData([NotNull] byte[] data, float x, float y, float z, float radius, bool isClockWise) :
             base(data) => (this.x, this.y, this.z, this.radius, this.isClockWise) = (x, y, z, radius, isClockWise);
     }
 
