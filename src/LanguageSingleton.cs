@@ -73,7 +73,7 @@ public class LanguageSingleton : Singleton<LanguageSingleton>
         // This overload only trims the ends, but stored keys have all spaces removed, so keys with
         // inner spaces are never found here.
         var _key = key.Trim();
-        if (_languageDic.ContainsKey(_key))
+        if (_languageDic != null && _languageDic.ContainsKey(_key))
             return _languageDic[_key][_language];
         else
             return null;
@@ -81,7 +81,7 @@ public class LanguageSingleton : Singleton<LanguageSingleton>
     public string GetValue(string key, Language language)
     {
         var _key = key.Replace(" ", "");
-        if (!_languageDic.TryGetValue(_key, out Dictionary<Language, string> dic))
+        if (_languageDic == null || !_languageDic.TryGetValue(_key, out Dictionary<Language, string> dic))
             return null;
         else
             return dic[language];
