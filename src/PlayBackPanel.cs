@@ -169,12 +169,9 @@ public class PlayBackPanel : BasePanel
     public void OnResetButton()
     {
         //停止外部工作
-        GlobalVariable.UWA_EntityState = ENUM_UWAEntityState.STOP;
+        OnStopButton();
         playback.ResetInfo();
-        // Playback removed the input listener, so it is attached again; the drones go back to the
-        // start even when the bar already shows 0.
-        ScrollbarInput.onValueChanged.RemoveAllListeners();
-        ScrollbarInput.onValueChanged.AddListener(OnScrollbarInput);
+        // The drones go back to the start even when the bar already shows 0.
         ScrollbarInput.SetValueWithoutNotify(0);
         OnScrollbarInput(0);
     }

@@ -94,7 +94,6 @@ public class PreviewProcedure : ProcedureBase
         Facde.M_ObjectPool.DespawnPools("uwa", GlobalVariable.UWA_EntityArray);
         //重置预览按钮
         _curTime = 0;
-        _sequenceCount = 0;
         GlobalVariable.UWA_EntityState = ENUM_UWAEntityState.NULL;
         //统计无人机数量
         // Empty sequences are left out of all five lists, so entity i reads sequence i.
