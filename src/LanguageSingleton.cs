@@ -40,15 +40,14 @@ public class LanguageSingleton : Singleton<LanguageSingleton>
     public void SwitchNextLanguage()
     {
         var nextLanguageIndex = (int)_language + 1;
-        // Assumes Language has exactly three values numbered from 0; wrapping resets to Chinese.
-        if (nextLanguageIndex >= 3)
+        // Past the last language, wrapping resets to Chinese.
+        if (nextLanguageIndex >= (int)Language.Count)
         {
             SwitchLanguage(Language.Chinese);
         }
         else
         {
-            var language = (Language)nextLanguageIndex;
-            SwitchLanguage(language);
+            SwitchLanguage((Language)nextLanguageIndex);
         }
     }
 
@@ -101,7 +100,7 @@ public class LanguageSingleton : Singleton<LanguageSingleton>
         var dic = new Dictionary<string, Dictionary<Language, string>>();
         var columnDic = new Dictionary<int, Language>();
         // 0 level : index: 0=>key; 1,2,3=> Language
-        var dataArray = ReadSvc(LANGUAGE_CONFIG_PATH);
+        var dataArray = ReadCsv(LANGUAGE_CONFIG_PATH);
         // Header row: column 0 holds the key, later columns hold Language names; unknown names are
         // skipped.
         for (var columnIndex = 1; columnIndex < dataArray[0].Length; columnIndex++)
@@ -131,7 +130,7 @@ public class LanguageSingleton : Singleton<LanguageSingleton>
         return dic;
     }
 
-    private string[][] ReadSvc(string path)
+    private string[][] ReadCsv(string path)
     {
         var data = File.ReadAllLines(path, Encoding.UTF8);
         var dataArray = new string[data.Length][];
