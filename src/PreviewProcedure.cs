@@ -174,8 +174,8 @@ public class PreviewProcedure : ProcedureBase
         {
             if (_curSteps[i] != UWA_Data.cmdSequence[i].Count - 1)
                 return false;
-            var high = UWA_Data.dataSequence[i].Count - 1;
-            var pos = entities[i].GetComponent<UWAEntity>().GetHight(i, high);
+            var lastIndex = UWA_Data.dataSequence[i].Count - 1;
+            var pos = entities[i].GetComponent<UWAEntity>().GetHeight(i, lastIndex);
             if (entities[i].transform.position.y <= pos.y)
                 entities[i].transform.rotation = Quaternion.Euler(Vector3.zero);
             else 

@@ -38,8 +38,8 @@ public class UWAEntity:MonoBehaviour
 
     public NWAction UWA_EntityExecuteAction;
     public NWAction UWA_EntityLightExecuteAction;
-    public NWAction<float> UWA_PlayBackOnScrobarAciton;
-    public NWAction UWA_PlayBackPreviewAciton;
+    public NWAction<float> UWA_PlayBackOnScrollbarAction;
+    public NWAction UWA_PlayBackPreviewAction;
 
     public float CircleNum;
 
@@ -68,8 +68,8 @@ public class UWAEntity:MonoBehaviour
 
         UWA_EntityExecuteAction =GetUWADataForSelf;
         UWA_EntityLightExecuteAction = GetUWADataColorForSelf;
-        UWA_PlayBackOnScrobarAciton = ScrollbarPlayBack;
-        UWA_PlayBackPreviewAciton = SetPlayBackPreviewData;
+        UWA_PlayBackOnScrollbarAction = ScrollbarPlayBack;
+        UWA_PlayBackPreviewAction = SetPlayBackPreviewData;
         Transform tran = transform.Find("2");
         _material = tran.GetComponent<Renderer>().material;
         _light = tran.Find("colorLight").GetComponent<Light>();
@@ -204,12 +204,12 @@ public class UWAEntity:MonoBehaviour
     #region 获数据
     public Vector3 GetPos(int index)
     {
-        List<int> Speed = NetData.dataSequence[index][Preview.CurSteps[index]];
+        List<int> data = NetData.dataSequence[index][Preview.CurSteps[index]];
         // Each axis is two bytes, low first: bytes 44 and 1 give 300. The x value goes into the
         // vector's z slot and z into x.
-        int x = Speed[1] * 256 + Speed[0];
-        int z = Speed[3] * 256 + Speed[2];
-        int y = Speed[5] * 256 + Speed[4];
+        int x = data[1] * 256 + data[0];
+        int z = data[3] * 256 + data[2];
+        int y = data[5] * 256 + data[4];
         if (NetData.cmdSequence[index][Preview.CurSteps[index]]!=10)
         {
             // Only command 10 uses the sent height; the others keep the current height, truncated
@@ -222,25 +222,25 @@ public class UWAEntity:MonoBehaviour
     {
         return NetData.dataSequence[index][Preview.CurSteps[index]][8];
     }
-    public Vector3 GetHight(int p_id) {
+    public Vector3 GetHeight(int p_id) {
         //起始位置置为UAV本身
-        Vector3 Speed = transform.position;
+        Vector3 pos = transform.position;
         //解析Y高度
-        List<int> start1 = NetData.dataSequence[p_id][Preview.CurSteps[p_id]];
+        List<int> data = NetData.dataSequence[p_id][Preview.CurSteps[p_id]];
         // Height from bytes 0 (low) and 1 (high).
-        int height = start1[1] * 256 + start1[0];
-        Speed = new Vector3(Speed.x, height, Speed.z);
-        return Speed;
+        int height = data[1] * 256 + data[0];
+        pos = new Vector3(pos.x, height, pos.z);
+        return pos;
     }
-    public Vector3 GetHight(int p_id, int index)
+    public Vector3 GetHeight(int p_id, int index)
     {
         //起始位置置为UAV本身
-        Vector3 Speed = transform.position;
+        Vector3 pos = transform.position;
         //解析Y高度
-        List<int> start1 = NetData.dataSequence[p_id][index];
-        int height = start1[1] * 256 + start1[0];
-        Speed = new Vector3(Speed.x, height, Speed.z);
-        return Speed;
+        List<int> data = NetData.dataSequence[p_id][index];
+        int height = data[1] * 256 + data[0];
+        pos = new Vector3(pos.x, height, pos.z);
+        return pos;
     }
     public Vector3 GetCirclePoint(int index)
     {
@@ -253,7 +253,7 @@ public class UWAEntity:MonoBehaviour
     /// <summary>
     /// Target height from bytes 6 (low) and 7 (high).
     /// </summary>
-    public float GetSpiralUpHight(int index)
+    public float GetSpiralUpHeight(int index)
     {
         //目标高度
         return NetData.dataSequence[index][Preview.CurSteps[index]][7]*256+ NetData.dataSequence[index][Preview.CurSteps[index]][6];
@@ -281,11 +281,11 @@ public class UWAEntity:MonoBehaviour
         {
             //飞上XX米
             case (int)CMD.CMD_UWA_CONTROLER_FLY:
-                TargetPosition = GetHight(id);
+                TargetPosition = GetHeight(id);
                 break;
             //降落XX米
             case (int)CMD.CMD_UWA_CONTROLER_LANDING:
-                TargetPosition = GetHight(id);
+                TargetPosition = GetHeight(id);
                 break;
             //悬停
             case (int)CMD.CMD_UWA_CONTROLER_HANG:
@@ -294,7 +294,7 @@ public class UWAEntity:MonoBehaviour
             //回起点
             case (int)CMD.CMD_UWA_CONTROLER_BACK:
                 //以当前XZ平面为中心
-                TargetPosition = GetHight(id);
+                TargetPosition = GetHeight(id);
                 break;
             //定点
             case (int)CMD.CMD_UWA_CONTROLER_POINT:
@@ -321,7 +321,7 @@ public class UWAEntity:MonoBehaviour
                 // The start height is taken now so the climb runs from the height the command
                 // began at.
                 OrginY = this.transform.position.y;
-                EndY = GetSpiralUpHight(id);
+                EndY = GetSpiralUpHeight(id);
                 break;
             default:
                 break;
@@ -415,7 +415,7 @@ public class UWAEntity:MonoBehaviour
 
     #endregion
     
-    #region 回放Scrobar改变播放进度触发
+    #region 回放Scrollbar改变播放进度触发
     public void ScrollbarPlayBack(float _index)
     {
         
@@ -446,7 +446,7 @@ public class UWAEntity:MonoBehaviour
         //获取最后一条指令
         int index= Preview.UWA_Data.dataSequence[id].Count - 1;
         //解析相应命令的高度
-        Vector3 pos=GetHight(id,index);
+        Vector3 pos=GetHeight(id,index);
         //如果自身高度小于高度，就意味着还要在执行
         if (this.transform.position.y <= pos.y)
         {
