@@ -164,25 +164,21 @@ public class PlayBackProcedure : ProcedureBase
         }
 
         //绘图界面数据 每0.5s取时间点数据
-        UWAEntity[] UWA_Entitys = (UWAEntity[])GlobalVariable.UWA_EntityArray.Select(p => p.GetComponent<UWAEntity>()).ToArray();//遍历
+        UWAEntity[] UWA_Entities = GlobalVariable.UWA_EntityArray.Select(p => p.GetComponent<UWAEntity>()).ToArray();//遍历
         // t is in tenths of a second, stepping by 5 (0.5 s) with EndTime included. For example,
         // EndTime 23 gives t = 0, 5, 10, 15, 20, which is 5 records.
         for (int t = 0; t <= _forData.EndTime; t += 5)
         {
-            // This local shadows the index field. It holds the record time in seconds, e.g. t = 15
-            // gives 1.5.
-            float index = t * 0.1f;
-            for (int id = 0; id < UWA_Entitys.Length; id++)
+            // The record time in seconds, e.g. t = 15 gives 1.5.
+            float time = t * 0.1f;
+            for (int id = 0; id < UWA_Entities.Length; id++)
             {   
-                ForTaskCmdData forTaskCmdData;
-                ForDevCmdData forDevCmdData;
-                (forTaskCmdData, forDevCmdData) = _forData.ForItemDic[id];
+                var (forTaskCmdData, forDevCmdData) = _forData.ForItemDic[id];
                 var forTaskCmdItemDataIndex = forTaskCmdData.GetForTaskCmdItemDataIndex(t);
                 var UWACmd = (int)forTaskCmdData.ForTaskCmdItemDataArray[forTaskCmdItemDataIndex].TaskType;
                 var pos = forTaskCmdData.GetVector3(t) * 100;//获取数据组
                 var color = forDevCmdData.GetColor32(t);
-                var UWAStep = forTaskCmdItemDataIndex;
-                UWA_Entitys[id].RecordData(index, pos, UWACmd, color, UWAStep);
+                UWA_Entities[id].RecordData(time, pos, UWACmd, color, forTaskCmdItemDataIndex);
             }
         }
         // Must run after every record exists, because the playback panel reads the first entity's
@@ -207,20 +203,20 @@ public class PlayBackProcedure : ProcedureBase
         Facde.M_ObjectPool.DespawnPools("info", _playbackPanel.InfoArray);
         _playbackPanel.InfoArray = new GameObject[droneCount];
         //重新调整 content 容器大小
-        RectTransform _content = _playbackPanel.InfoViewContent.rectTransform();
+        RectTransform content = _playbackPanel.InfoViewContent.rectTransform();
         // The header takes 35 and each row 30, so 10 drones give a height of 335.
-        _content.sizeDelta = new Vector2(_content.sizeDelta.x, 35 + droneCount * 30);
+        content.sizeDelta = new Vector2(content.sizeDelta.x, 35 + droneCount * 30);
 
         for (int i = 0; i < droneCount; i++)
         {
-            GameObject InfoGrounp = Facde.M_ObjectPool.Spawn("info");
+            GameObject infoGroup = Facde.M_ObjectPool.Spawn("info");
 
-            _playbackPanel.InfoArray[i] = InfoGrounp;
+            _playbackPanel.InfoArray[i] = infoGroup;
 
             // SetParent keeps world scale by default, so local scale is reset to keep rows at
             // their prefab size.
-            InfoGrounp.transform.SetParent(_playbackPanel.InfoViewContent);
-            InfoGrounp.transform.localScale = Vector3.one;
+            infoGroup.transform.SetParent(_playbackPanel.InfoViewContent);
+            infoGroup.transform.localScale = Vector3.one;
         }
     }
     #endregion
