@@ -42,12 +42,11 @@ public class PlayBackPanel : BasePanel
     {
         base.OnEnter();
         ScrollbarInput.SetValueWithoutNotify(0);
-        var now = "0";
         // The total time is the first entity's last record time in whole seconds, so at least one
         // entity with records must exist.
         TimeCount = GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Last().RecordTime.ToString(CultureInfo.InvariantCulture).Split('.')[0];
 
-        TimeShow.text = now + "/" + TimeCount;
+        TimeShow.text = "0/" + TimeCount;
     }
 
     public override void OnInit()
@@ -65,13 +64,13 @@ public class PlayBackPanel : BasePanel
         playback = Facde.M_Procedure.GetProcedure<PlayBackProcedure>();
         // These paths must match the prefab hierarchy, or Find returns null and GetComponent
         // throws.
-        var InfoTitle = transform.Find("InfoView/Image/Tatle/GameObject");
-        _timeTxt = InfoTitle.Find("Time/Text").GetComponent<Text>();
-        _idTxt = InfoTitle.Find("id/Text").GetComponent<Text>();
-        _stepTxt = InfoTitle.Find("Step/Text").GetComponent<Text>();
-        _orderTxt = InfoTitle.Find("Order/Text").GetComponent<Text>();
-        _colorTxt = InfoTitle.Find("Color/Text").GetComponent<Text>();
-        _collideTxt = InfoTitle.Find("Collide/Text").GetComponent<Text>();
+        var infoTitle = transform.Find("InfoView/Image/Tatle/GameObject");
+        _timeTxt = infoTitle.Find("Time/Text").GetComponent<Text>();
+        _idTxt = infoTitle.Find("id/Text").GetComponent<Text>();
+        _stepTxt = infoTitle.Find("Step/Text").GetComponent<Text>();
+        _orderTxt = infoTitle.Find("Order/Text").GetComponent<Text>();
+        _colorTxt = infoTitle.Find("Color/Text").GetComponent<Text>();
+        _collideTxt = infoTitle.Find("Collide/Text").GetComponent<Text>();
     }
     #endregion
 
@@ -103,8 +102,8 @@ public class PlayBackPanel : BasePanel
         GlobalVariable.UWA_EntityState = ENUM_UWAEntityState.PLAYBACK;
         playback.IsPlay = true;
         //开始播放位置：当前滑条
-        int b = (int)(ScrollbarInput.value * GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count);
-        playback.index = b < GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count ? b : b - 1;
+        int startIndex = (int)(ScrollbarInput.value * GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count);
+        playback.index = startIndex < GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count ? startIndex : startIndex - 1;
         // During playback OnScrollbarPlay sets the bar value, which would otherwise call
         // OnScrollbarInput and switch the state to STOP.
         ScrollbarInput.onValueChanged.RemoveListener(OnScrollbarInput);
@@ -152,8 +151,7 @@ public class PlayBackPanel : BasePanel
     public void OnScrollbarPlay()
     {
         // The last record (Count-1) lands just under 1: with 21 records, 20/21 ≈ 0.95.
-        float value = (float)playback.index/(float)GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count;
-        ScrollbarInput.value = value;
+        ScrollbarInput.value = (float)playback.index / GlobalVariable.UWA_EntityArray[0].GetComponent<UWAEntity>().UWA_RecordDatas.Count;
         for (int i = 0; i < GlobalVariable.UWA_EntityArray.Length; i++)
         {
             //Info更新
