@@ -18,7 +18,7 @@ namespace SolraDor
         /// <summary>
         /// Added to every Land time, so a land recorded at 1000 is scheduled at 1030.
         /// </summary>
-        private const int lanTime = 30;
+        private const int landTime = 30;
         /// <summary>
         /// Any task or light time at or above this rejects the whole show.
         /// </summary>
@@ -149,7 +149,7 @@ namespace SolraDor
                 taskCommands[i] = new TaskCommand
                 {
                     taskType = taskType,
-                    time = taskType == TaskType.Land ? timeSequence[i] + lanTime : timeSequence[i],
+                    time = taskType == TaskType.Land ? timeSequence[i] + landTime : timeSequence[i],
                     taskData = taskData
                 };
 
