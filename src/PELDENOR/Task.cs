@@ -46,7 +46,7 @@ namespace PELDENOR
             // The logic component is found by the name "<TaskClass>Logic" on a child object. For
             // example, a task class Intro needs a component class IntroLogic.
             var go = ExtensionMethod.AddNewChild(GameFacde.Facde.gameObject, null, "TaskLogic/" + GetType().Name + "Logic");
-            taskComponent = (TaskComponent)(object)ExtensionMethod.GetOrAddComponent(go, GetType().Name + "Logic");
+            taskComponent = (TaskComponent)ExtensionMethod.GetOrAddComponent(go, GetType().Name + "Logic");
             if (taskComponent != null)
             {
                 taskComponent.OnInit(this);
