@@ -23,13 +23,13 @@ public class InfoGroup : MonoBehaviour
 
     UWA_RecordData _info = new UWA_RecordData();
 
-    public void UpdateInfo(UWA_RecordData info,CollideTimeline collideTimeline, int _id)
+    public void UpdateInfo(UWA_RecordData info,CollideTimeline collideTimeline, int index)
     {
         _info = info;
         // Whole seconds, truncated: 12.5 shows "12". The invariant culture guarantees '.' as the
         // separator.
         Time.text = info.RecordTime.ToString(CultureInfo.InvariantCulture).Split('.')[0];
-        id.text = (_id + 1).ToString();
+        id.text = (index + 1).ToString();
         Step.text = (info.RecordCurrentStep + 1).ToString();
         Order.text = AnalysisOrder(info.RecordUWACmd, Singleton<LanguageSingleton>.Instance.CurrentLanguage);
         Color.color = info.RecordUWALight;

@@ -16,7 +16,7 @@ public class ScrollbarHandle : MonoBehaviour,IPointerClickHandler
         PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
         Vector2 mousePos = Input.mousePosition;
 
-        pointerEventData.position = new Vector2(mousePos.x, mousePos.y); //设置鼠标位置
+        pointerEventData.position = mousePos; //设置鼠标位置
 
         List<RaycastResult> results = new List<RaycastResult>(); //存储UI射线检测的结果
 

@@ -56,7 +56,7 @@ public class SetPanel : BasePanel
         ConfigButton.GetComponentInChildren<Text>().text = LanguageSingleton.Instance.GetValue("Confirm", language);
 
         _environmentTxt.text = LanguageSingleton.Instance.GetValue("Background", language);
-        List<string> tempEnvironment = new List<string>()
+        List<string> environmentOptions = new List<string>()
         {
             LanguageSingleton.Instance.GetValue("Daytime", language),
             LanguageSingleton.Instance.GetValue("Dusk", language),
@@ -66,7 +66,7 @@ public class SetPanel : BasePanel
         // OnEnvironmentDropDown from firing.
         var value = EnvironmentDropDown.value;
         EnvironmentDropDown.ClearOptions();
-        EnvironmentDropDown.AddOptions(tempEnvironment);
+        EnvironmentDropDown.AddOptions(environmentOptions);
         EnvironmentDropDown.SetValueWithoutNotify(value);
 
         _checkerboardTxt.text = LanguageSingleton.Instance.GetValue("Chessboard", language);
@@ -97,18 +97,18 @@ public class SetPanel : BasePanel
     {
         // Index 0 points the sun straight down and any other index uses -22 degrees; the same
         // index picks the cubemap, so SkyboxList must follow the Daytime, Dusk, Night order.
-        int eIndex = EnvironmentDropDown.value;
+        int environmentIndex = EnvironmentDropDown.value;
         // This becomes Time.timeScale; a value of 0 would freeze all scaled time.
-        int speedIndex = (int)SpeedSlider.value;
+        int speed = (int)SpeedSlider.value;
 
         //环境
-        Sun.transform.rotation = (eIndex < 1 ? Quaternion.Euler(90, 0, 0) : Quaternion.Euler(-22, 0, 0));
-        RenderSettings.skybox.SetTexture("_Tex", SkyboxList[eIndex]);
+        Sun.transform.rotation = (environmentIndex < 1 ? Quaternion.Euler(90, 0, 0) : Quaternion.Euler(-22, 0, 0));
+        RenderSettings.skybox.SetTexture("_Tex", SkyboxList[environmentIndex]);
         // Refreshes ambient lighting so it follows the new skybox texture.
         DynamicGI.UpdateEnvironment();
 
         //加速度
-        Time.timeScale = speedIndex;
+        Time.timeScale = speed;
 
         //棋盘
         string key =  CheckerboardDropDown.options[CheckerboardDropDown.value].text;

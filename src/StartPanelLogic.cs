@@ -78,8 +78,8 @@ public class StartPanelLogic:BasePanel
     {
         // The command data is set on the procedure before switching, so it is ready when playback
         // starts in LOCAL mode.
-        CommandData _cmdData = GlobalVariable.ConvertTo(GlobalTools.LoadConfig<UWA_NetData>(GlobalTools.GetOpenJsonFilePath()));
-        Facde.M_Procedure.GetProcedure<PlayBackProcedure>().CommandData = _cmdData;
+        CommandData cmdData = GlobalVariable.ConvertTo(GlobalTools.LoadConfig<UWA_NetData>(GlobalTools.GetOpenJsonFilePath()));
+        Facde.M_Procedure.GetProcedure<PlayBackProcedure>().CommandData = cmdData;
 
         SwitchPlayBackProcedure(ENUM_ReadState.LOCAL);
     }
