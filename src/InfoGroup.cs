@@ -53,28 +53,28 @@ public class InfoGroup : MonoBehaviour
         string text = "";
         switch (order)
         {
-            case 0:
+            case (int)TaskType.Cal:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Calibration", language);
                 break;
-            case 1:
+            case (int)TaskType.TakeOff:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Take-off", language);
                 break;
-            case 10:
-            case 11:
+            case (int)TaskType.Move3D:
+            case (int)TaskType.Attitude:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Movement", language);
                 break;
-            case 2:
+            case (int)TaskType.Land:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Landing", language);
                 break;
-            case 3:
+            case (int)TaskType.Move2D:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Movement", language);
                 break;
-            case 5:
+            case (int)TaskType.Height:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Height", language);
                 break;
-            case 12:
-            case 13:
-            case 50:
+            case (int)TaskType.Around:
+            case (int)TaskType.AroundH:
+            case (int)TaskType.ExternalDev:
                 text = Singleton<LanguageSingleton>.Instance.GetValue("Circle", language);
                 break;
         }

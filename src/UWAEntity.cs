@@ -210,7 +210,7 @@ public class UWAEntity:MonoBehaviour
         int x = data[1] * 256 + data[0];
         int z = data[3] * 256 + data[2];
         int y = data[5] * 256 + data[4];
-        if (NetData.cmdSequence[index][Preview.CurSteps[index]]!=10)
+        if (NetData.cmdSequence[index][Preview.CurSteps[index]]!=(int)CMD.CMD_UWA_CONTROLER_POINT)
         {
             // Only command 10 uses the sent height; the others keep the current height, truncated
             // to whole units.
